@@ -67,8 +67,7 @@ namespace HizliBulutMasaustu
             try
             {
                 string yol = DosyaYolu();
-                if (!File.Exists(yol)) return a;
-                string[] satirlar = File.ReadAllLines(yol, Encoding.UTF8);
+                string[] satirlar = File.Exists(yol) ? File.ReadAllLines(yol, Encoding.UTF8) : new string[0];
                 foreach (string s in satirlar)
                 {
                     int esit = s.IndexOf('=');
